@@ -14,16 +14,6 @@ public class PlayerDataList
   public List<PlayerData> data = new List<PlayerData>();
 }
 
-[System.Serializable]
-public class PlayerData
-{
-  public string playerName;
-  public int photonId;
-  public string avatarId;
-  public PlayerType playerType;
-  public string level;
-}
-
 public class DeckManager : MonoBehaviour
 {
   public static DeckManager instance;

@@ -32,7 +32,7 @@ public class DrawCardPile : MonoBehaviour
             {
                 if(cards.Count > 0)
                 {
-                    if (DeckManager.instance.activePlayer.playerType == PlayerType.OpenPlayer && DeckManager.instance.activePlayer.playerState == PlayerState.InTurn)
+                    if (DeckManager.instance.activePlayer.playerType == PlayerType.Local && DeckManager.instance.activePlayer.playerState == PlayerState.InTurn)
                     {
                         if (DeckManager.instance.activePlayer.isDraw == false)
                         {
@@ -105,7 +105,7 @@ public class DrawCardPile : MonoBehaviour
     {
         if (cards.Count > 0)
         {
-            if (DeckManager.instance.activePlayer.playerType == PlayerType.OpenPlayer && DeckManager.instance.activePlayer.playerState == PlayerState.InTurn)
+            if (DeckManager.instance.activePlayer.playerType == PlayerType.Local && DeckManager.instance.activePlayer.playerState == PlayerState.InTurn)
             {
                 if (DeckManager.instance.activePlayer.isDraw == false)
                 {
@@ -141,11 +141,11 @@ public class DrawCardPile : MonoBehaviour
         card.cardObject.transform.position = transform.position + new Vector3(0,0,-1.5f);
         // Only the open player's cards get spawned and suggestions, so other players' cards are
         // not revealed locally.
-        if(p.playerType == PlayerType.OpenPlayer){
+        if(p.playerType == PlayerType.Local){
             card.SpawnCard();
         }
         p.ArrangeCard(false);
-        if(p.playerType == PlayerType.OpenPlayer){
+        if(p.playerType == PlayerType.Local){
             p.SuggestionCards();
         }
         return card;

@@ -15,7 +15,7 @@ public class EffectSellection : MonoBehaviour
     /// </summary>
     private void OnMouseUp()
     {
-        if(!isSellect && DeckManager.instance.activePlayer.playerType == PlayerType.OpenPlayer)
+        if(!isSellect && DeckManager.instance.activePlayer.playerType == PlayerType.Local)
         {
             cardEffect.OnSellect(id);
             isSellect = true;

@@ -187,12 +187,12 @@ public class Player : MonoBehaviour
                         if (playerEffect == PlayerEffectType.Draw4 && DeckManager.instance.stackCount <= 1)
                         {
                             DeckManager.instance.challengeButton.gameObject.SetActive(true);
-                            isChallenge = false;
+                            isChallenge = true;
                         }
                     }
 
-                    // The penalty is cast now only if the player is not stacking. Otherwise it
-                    // stays pending, and TimeOut counts it from stackCount.
+                    // The penalty is cast now only if the player neither stacks nor may challenge.
+                    // Otherwise it stays pending: a draw, a challenge or TimeOut settles it.
                     if (!isStack && !isChallenge)
                     {
                         DeckManager.instance.CastPlayerEffect(this, playerEffect);
@@ -338,7 +338,7 @@ public class Player : MonoBehaviour
                     {
                         if (playerEffect == PlayerEffectType.Draw4 && DeckManager.instance.stackCount <= 1)
                         {
-                            isChallenge = false;
+                            isChallenge = true;
                         }
                     }
 

@@ -11,7 +11,7 @@ public class TurnDirection : MonoBehaviour
 	void Update () {
         // Counterclockwise turns the indicator 180 degrees about y and flips its z scale. This is
         // reapplied every frame.
-        if (DeckManager.instance.gameDirection == GameDirection.Clock)
+        if (DeckManager.instance.gameDirection == GameDirection.ClockWise)
             {
             transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
             transform.localScale = new Vector3(1.2f, 1.2f, 1f);
