@@ -398,7 +398,7 @@ public class Player : MonoBehaviour
         cards.Remove(c1);
         int i = GetCardID(c2);
         cards.Insert(i + 1, c1);
-        ArrangeCard();
+        ArrangeCard(isSort: false);
     }
 
     public void PlayerOffStack()
@@ -896,11 +896,13 @@ public class Player : MonoBehaviour
         });
     }
 
-    public void ArrangeCard(bool isEndGame = false)
+    public void ArrangeCard(bool isEndGame = false, bool isSort = true)
     {
         if (playerType == PlayerType.Local)
         {
-            ArrangeCardType();
+            // Sorting would undo a card that the player has just moved.
+            if (isSort)
+                ArrangeCardType();
             CheckPlayableCard();
         }
 
