@@ -77,7 +77,7 @@ public class CardObject : MonoBehaviour
 
     /// <summary>
     /// The first click selects a card of the local hand; a second click plays it when it is
-    /// playable. A click on another card while one is selected moves the selected card beside it.
+    /// playable, else puts it back. A click on another card while one is selected moves the selected card beside it.
     /// </summary>
     void OnMouseUp()
     {
@@ -91,6 +91,11 @@ public class CardObject : MonoBehaviour
             if (isPlayable)
             {
                 player.PlayerPlayCard(cardData);
+            }
+            else
+            {
+                isSellected = false;
+                OffCard();
             }
             return;
         }
