@@ -39,7 +39,7 @@ static class Harness
     public static void TurnOf(int seat) =>
         Assert.True(Until(() => dm.activePlayer == Seat(seat) && Seat(seat).playerState == PlayerState.InTurn && dm.gameState == GameState.Playing && !Seat(seat).isPlay, 120));
 
-    /// <summary>Gives the seat the hand: its cards go back under the draw pile and these come from it.</summary>
+    /// <summary>Gives the seat the hand: its cards go back under the draw pile and these come from it or another hand.</summary>
     public static Card[] Hand(int seat, params (CardType type, CardColor color)[] cards)
     {
         Player p = Seat(seat);
@@ -53,8 +53,9 @@ static class Harness
         p.cards.Clear();
         Card[] given = cards.Select(w =>
         {
-            Card c = dm.drawCardPile.cards.First(d => d.cardType == w.type && d.cardColor == w.color);
+            Card c = dm.drawCardPile.cards.Concat(dm.players.SelectMany(o => o.cards)).First(d => d.cardType == w.type && d.cardColor == w.color && d.player != p);
             dm.drawCardPile.cards.Remove(c);
+            c.player?.cards.Remove(c);
             p.cards.Add(c);
             c.player = p;
             if (p.playerType == PlayerType.Local)
