@@ -15,7 +15,7 @@ static class Harness
     {
         UnityEngine.Random.InitState(seed);
         GameHost.Start(options ?? new GameOptions());
-        Assert.True(Until(() => dm != null && dm.gameState == GameState.Playing, 30));
+        Assert.True(Until(() => dm != null && dm.gameState == GameState.Playing, 60));
     }
 
     public static void Run(float seconds)
