@@ -358,7 +358,7 @@ public static class GameHost
     public static string Table()
     {
         DeckManager dm = DeckManager.instance;
-        if (dm == null || dm.players == null)
+        if (dm == null || dm.gameState == GameState.None)
         {
             return "";
         }

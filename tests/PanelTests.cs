@@ -33,6 +33,7 @@ public class PanelTests
         GameHost.Command("settings");
         GameHost.Command("home");
         Run(0.1f);
+        Assert.NotNull(RoomManager.instance.confirmationPanel);
         GameHost.Command("esc");
         Run(0.1f);
         Assert.True(RoomManager.instance.confirmationPanel == null);
