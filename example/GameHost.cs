@@ -276,7 +276,7 @@ public static class GameHost
     /// </summary>
     public static bool Command(string line)
     {
-        string[] words = line.Trim().ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         DeckManager dm = DeckManager.instance;
         RoomManager room = RoomManager.instance;
         if (words.Length == 0)
@@ -293,7 +293,8 @@ public static class GameHost
             }
             return true;
         }
-        int color = Array.IndexOf(colors, words[0]);
+        string command = words[0].ToLowerInvariant();
+        int color = Array.IndexOf(colors, command);
         if (color >= 0)
         {
             if (dm.activeCardEffect != null && dm.activeCardEffect.effectSellections.Length > color)
@@ -302,7 +303,7 @@ public static class GameHost
             }
             return true;
         }
-        switch (words[0])
+        switch (command)
         {
             case "draw": Engine.Click(dm.drawButton.gameObject); break;
             case "skip": Engine.Click(dm.skipButton.gameObject); break;
@@ -362,11 +363,11 @@ public static class GameHost
         {
             return "";
         }
-        StringBuilder s = new StringBuilder();
-        if (Shown(dm.waitingWindow))
+        if (dm.gameState == GameState.Waiting || dm.gameState == GameState.Loading)
         {
-            s.AppendLine("Waiting for players: " + PhotonNetwork.playerList.Length + " in the room");
+            return Shown(dm.waitingWindow) ? "Waiting for players: " + PhotonNetwork.playerList.Length + " in the room\n" : "Dealing\n";
         }
+        StringBuilder s = new StringBuilder();
         if (dm.activeCard != null)
         {
             s.AppendLine("Top: " + Name(dm.activeCard) + "   colour: " + dm.activeColor + "   direction: " + dm.gameDirection + "   " + dm.matchTypeText.text);

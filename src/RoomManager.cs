@@ -81,8 +81,15 @@ public class RoomManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A new panel replaces the one of its kind that is still open.
+    /// </summary>
     public void OnConfirmationPanel(string text, string variable)
     {
+        if (confirmationPanel != null)
+        {
+            Destroy(confirmationPanel.gameObject);
+        }
         GameObject panel = Instantiate(Resources.Load("Panel/ConfirmationPanel")) as GameObject;
         confirmationPanel = panel.GetComponent<ConfirmationPanel>();
         confirmationPanel.Load(text, variable);
@@ -90,6 +97,10 @@ public class RoomManager : MonoBehaviour
 
     public void OnInstructionPanel(int n)
     {
+        if (instructionPanel != null)
+        {
+            Destroy(instructionPanel.gameObject);
+        }
         GameObject panel = Instantiate(Resources.Load("Panel/InstructionPanel")) as GameObject;
         instructionPanel = panel.GetComponent<InstructionPanel>();
         instructionPanel.Load(n);
