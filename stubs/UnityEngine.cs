@@ -32,7 +32,6 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
-        public static Vector3 up => new Vector3(0, 1, 0);
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -245,7 +244,6 @@ namespace UnityEngine
         public override string name { get => owner.name; set => owner.name = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
-        public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -268,8 +266,6 @@ namespace UnityEngine
         internal bool active = true, isLive, isAsset;
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
-
-        public GameObject() : this("New Game Object") { }
 
         /// <summary>A Transform type among the components (RectTransform) becomes the transform.</summary>
         public GameObject(string name, params Type[] components) : this(name, true, components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)))
