@@ -48,7 +48,7 @@ public static class Program
             double now = clock.Elapsed.TotalSeconds;
             Engine.Step((float)(now - last));
             last = now;
-            if (SceneManagerScene() == "Home")
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Home")
             {
                 Console.WriteLine("Home.");
                 return 0;
@@ -62,8 +62,6 @@ public static class Program
             Thread.Sleep(20);
         }
     }
-
-    static string SceneManagerScene() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     static void SaveAndLoad(string path)
     {
