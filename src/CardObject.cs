@@ -77,7 +77,8 @@ public class CardObject : MonoBehaviour
 
     /// <summary>
     /// The first click selects a card of the local hand; a second click plays it when it is
-    /// playable, else puts it back. A click on another card while one is selected moves the selected card beside it.
+    /// playable, else puts it back. A click on another card while one is selected moves the
+    /// selected card beside it.
     /// </summary>
     void OnMouseUp()
     {
