@@ -572,6 +572,7 @@ namespace UnityEngine
             {
                 return;
             }
+            StartPending(Behaviours());
             pointerOverUI = go.transform is RectTransform;
             PointerEventData data = new PointerEventData { button = PointerEventData.InputButton.Left };
             foreach (Component c in go.components.ToList())
@@ -614,14 +615,7 @@ namespace UnityEngine
             Time.frameCount++;
 
             List<MonoBehaviour> scripts = Behaviours();
-            foreach (MonoBehaviour mb in scripts)
-            {
-                if (!mb.started && mb.isActiveAndEnabled)
-                {
-                    mb.started = true;
-                    Call(mb, "Start");
-                }
-            }
+            StartPending(scripts);
             foreach (MonoBehaviour mb in scripts)
             {
                 if (mb.started && mb.isActiveAndEnabled)
@@ -664,6 +658,19 @@ namespace UnityEngine
                 sceneLoader?.Invoke(scene);
             }
             Input.down.Clear();
+        }
+
+        /// <summary>Start for each script not yet started: before a frame's Updates and its input, as in Unity.</summary>
+        static void StartPending(List<MonoBehaviour> scripts)
+        {
+            foreach (MonoBehaviour mb in scripts)
+            {
+                if (!mb.started && mb.isActiveAndEnabled)
+                {
+                    mb.started = true;
+                    Call(mb, "Start");
+                }
+            }
         }
 
         static void ResumeWhere(Func<Coroutine, bool> due)

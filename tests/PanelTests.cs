@@ -11,7 +11,6 @@ public class PanelTests
     {
         Start();
         GameHost.Command("home");
-        Run(0.1f);
         Assert.NotNull(RoomManager.instance.confirmationPanel);
         GameHost.Command("close");
         Run(0.3f);
