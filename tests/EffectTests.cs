@@ -114,6 +114,21 @@ public class EffectTests
     }
 
     [Fact]
+    public void AISeatWithoutAPlayableCardDrawsOneAndPasses()
+    {
+        Start();
+        TurnOf(1);
+        Hand(1, (Unplayable, Other));
+        foreach (Card c in dm.drawCardPile.cards.Where(c => c.cardColor == Other && c.cardType != dm.activeType).Take(3).ToList())
+        {
+            dm.drawCardPile.cards.Remove(c);
+            dm.drawCardPile.cards.Insert(0, c);
+        }
+        Assert.True(Until(() => dm.activePlayer == Seat(2)));
+        Assert.Equal(2, Seat(1).cards.Count);
+    }
+
+    [Fact]
     public void OneCardLeftCallsUno()
     {
         LocalPlays(CardType.Number4);
