@@ -54,7 +54,7 @@ public class ApiManager : MonoBehaviour
     /// <summary>
     /// False while the player has not passed the tutorial, which makes the match the tutorial.
     /// </summary>
-    public bool IsTutorial()
+    public bool IsTutorialPassed()
     {
         return isTutorialPassed;
     }

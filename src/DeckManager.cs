@@ -296,7 +296,7 @@ public class DeckManager : MonoBehaviour
   {
     string deckPath = string.Empty;
 
-    if (ApiManager.instance.IsTutorial() == false)
+    if (ApiManager.instance.IsTutorialPassed() == false)
     {
       deckPath = "Deck/Deck_Tutorial";
     }
@@ -344,7 +344,7 @@ public class DeckManager : MonoBehaviour
       waitingWindow.gameObject.SetActive(false);
     }
 
-    if (ApiManager.instance.IsTutorial() == false)
+    if (ApiManager.instance.IsTutorialPassed() == false)
     {
       settingButton.gameObject.SetActive(false);
     }
@@ -580,7 +580,7 @@ public class DeckManager : MonoBehaviour
 
   void ShufferCard()
   {
-    if (ApiManager.instance.IsTutorial())
+    if (ApiManager.instance.IsTutorialPassed())
     {
       drawCardPile.Shuffer(seed);
       SoundManager.instance.PlaySoundName("Card_Shuffle");
@@ -790,7 +790,7 @@ public class DeckManager : MonoBehaviour
     }
 
     int startId = UnityEngine.Random.Range(0, players.Length);
-    if (ApiManager.instance.IsTutorial() == false)
+    if (ApiManager.instance.IsTutorialPassed() == false)
     {
       startId = 1;
     }
@@ -833,7 +833,7 @@ public class DeckManager : MonoBehaviour
 
   IEnumerator StartGameCouroutine(float t)
   {
-    if (ApiManager.instance.IsTutorial() == false)
+    if (ApiManager.instance.IsTutorialPassed() == false)
     {
       RoomManager.instance.OnInstructionPanel(0);
     }

@@ -66,9 +66,9 @@ public class DrawCardPile : MonoBehaviour
             }
         }
 
-        // Outside the tutorial this runs after the block above every frame, so skip, draw and
+        // In the tutorial this runs after the block above every frame, so skip, draw and
         // challenge buttons stay hidden.
-        if (DeckManager.instance != null && !ApiManager.instance.IsTutorial())
+        if (DeckManager.instance != null && !ApiManager.instance.IsTutorialPassed())
         {
             DeckManager.instance.skipButton.gameObject.SetActive(false);
             DeckManager.instance.drawButton.gameObject.SetActive(false);

@@ -83,7 +83,7 @@ public class Player : MonoBehaviour
 
             // Only the master client reports the timeout, and only once per turn; ResetTimeBar and
             // Reset clear isTimeOut.
-            if (playTime > Common.maxTime && ApiManager.instance.IsTutorial())
+            if (playTime > Common.maxTime && ApiManager.instance.IsTutorialPassed())
             {
                 if (!isTimeOut && PhotonNetwork.isMasterClient)
                 {
@@ -128,7 +128,7 @@ public class Player : MonoBehaviour
         {
             if (state == PlayerState.InTurn)
             {
-                if (!ApiManager.instance.IsTutorial())
+                if (!ApiManager.instance.IsTutorialPassed())
                 {
                     RoomManager.instance.OnInstructionPanel(8 - cards.Count);
                 }
@@ -510,9 +510,9 @@ public class Player : MonoBehaviour
         }
         if (cs.Count > 0)
         {
-            // Only the tutorial picks at random; otherwise the first match in hand order is
-            // played.
-            if (ApiManager.instance.IsTutorial())
+            // Past the tutorial the pick is random; in the tutorial the first match in hand order
+            // is played.
+            if (ApiManager.instance.IsTutorialPassed())
             {
                 return cs[Random.Range(0, cs.Count)];
             }
