@@ -32,17 +32,17 @@ public class Card
     /// </summary>
     public void SpawnCard()
     {
+        Quaternion rot = Quaternion.identity;
+        Vector3 pos = Vector3.zero;
         Quaternion targetRot = Quaternion.identity;
         Vector3 targetPos = Vector3.zero;
-        Quaternion targetRot2 = Quaternion.identity;
-        Vector3 targetPos2 = Vector3.zero;
         float speed = 1f;
         if (cardObject != null)
         {
-            targetRot = cardObject.transform.rotation;
-            targetPos = cardObject.transform.position;
-            targetRot2 = cardObject.targetRot;
-            targetPos2 = cardObject.targetPos;
+            rot = cardObject.transform.rotation;
+            pos = cardObject.transform.position;
+            targetRot = cardObject.targetRot;
+            targetPos = cardObject.targetPos;
             speed = cardObject.speed;
             GameObject.Destroy(cardObject.gameObject);
         }
@@ -65,8 +65,8 @@ public class Card
         cardObject.cardImage.sprite = Resources.Load<Sprite>
         ("CardSprite/Card_" + cardPack.ToString() + "_" + cardColor.ToString() + "_" + cardType.ToString());
         cardObject.cardData = this;
-        cardObject.SetPosition(targetPos,targetRot);
-        cardObject.SetTarget(targetPos2, targetRot2, speed);
+        cardObject.SetPosition(pos,rot);
+        cardObject.SetTarget(targetPos, targetRot, speed);
     }
 
     /// <summary>
@@ -74,17 +74,17 @@ public class Card
     /// </summary>
     public void SpawnBack()
     {
+        Quaternion rot = Quaternion.identity;
+        Vector3 pos = Vector3.zero;
         Quaternion targetRot = Quaternion.identity;
         Vector3 targetPos = Vector3.zero;
-        Quaternion targetRot2 = Quaternion.identity;
-        Vector3 targetPos2 = Vector3.zero;
         float speed = 1f;
         if (cardObject != null)
         {
-            targetRot = cardObject.transform.rotation;
-            targetPos = cardObject.transform.position;
-            targetRot2 = cardObject.targetRot;
-            targetPos2 = cardObject.targetPos;
+            rot = cardObject.transform.rotation;
+            pos = cardObject.transform.position;
+            targetRot = cardObject.targetRot;
+            targetPos = cardObject.targetPos;
             speed = cardObject.speed;
             GameObject.Destroy(cardObject.gameObject);
         }
@@ -94,8 +94,8 @@ public class Card
         cardObject = g.GetComponent<CardObject>();
 
         cardObject.cardData = this;
-        cardObject.SetPosition(targetPos, targetRot);
-        cardObject.SetTarget(targetPos2, targetRot2, speed);
+        cardObject.SetPosition(pos, rot);
+        cardObject.SetTarget(targetPos, targetRot, speed);
     }
 
     /// <summary>
