@@ -1780,9 +1780,9 @@ public class DeckManager : MonoBehaviour
 
   public void CallUNO()
   {
-    playerEffects[9].transform.position = new Vector3(0, 0, -5);
-    playerEffects[9].transform.rotation = Quaternion.identity;
-    playerEffects[9].OnEffect(activePlayer, PlayerEffectType.CallUNO);
+    playerEffects[(int)PlayerEffectType.CallUNO].transform.position = new Vector3(0, 0, -5);
+    playerEffects[(int)PlayerEffectType.CallUNO].transform.rotation = Quaternion.identity;
+    playerEffects[(int)PlayerEffectType.CallUNO].OnEffect(activePlayer, PlayerEffectType.CallUNO);
   }
 
   public void TimeOut(Player p, int n)

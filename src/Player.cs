@@ -56,8 +56,8 @@ public class Player : MonoBehaviour
         playerType = t;
         level.text = "Lv" + l;
         playerName.text = name;
-        // The score panel is hidden when matchType is 0.
-        if (RoomManager.instance.matchType == 0)
+        // The score panel is hidden in a one-round match.
+        if (RoomManager.instance.matchType == MatchType.OneRound)
         {
             scoreText.transform.parent.gameObject.SetActive(false);
         }
