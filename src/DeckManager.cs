@@ -272,15 +272,15 @@ public class DeckManager : MonoBehaviour
     {
       GameObject discardObject = Instantiate(Resources.Load("DiscardPile/DiscardPile_Basic")) as GameObject;
       disCardPile = discardObject.GetComponentInChildren<DisCardPile>();
-      GameObject drawcarObject = Instantiate(Resources.Load("DrawcardPile/DrawcardPile_Basic")) as GameObject;
-      drawCardPile = drawcarObject.transform.GetComponentInChildren<DrawCardPile>();
+      GameObject drawCardObject = Instantiate(Resources.Load("DrawcardPile/DrawcardPile_Basic")) as GameObject;
+      drawCardPile = drawCardObject.transform.GetComponentInChildren<DrawCardPile>();
     }
     else if (ApiManager.instance.GetTheme() == 1)
     {
       GameObject discardObject = Instantiate(Resources.Load("DiscardPile/DiscardPile_Monster")) as GameObject;
       disCardPile = discardObject.GetComponentInChildren<DisCardPile>();
-      GameObject drawcarObject = Instantiate(Resources.Load("DrawcardPile/DrawcardPile_Monster")) as GameObject;
-      drawCardPile = drawcarObject.transform.GetComponentInChildren<DrawCardPile>();
+      GameObject drawCardObject = Instantiate(Resources.Load("DrawcardPile/DrawcardPile_Monster")) as GameObject;
+      drawCardPile = drawCardObject.transform.GetComponentInChildren<DrawCardPile>();
     }
   }
 
@@ -425,20 +425,20 @@ public class DeckManager : MonoBehaviour
   [PunRPC]
   void OnReceivedLoadPlayerOnline(string data)
   {
-    int s = 0;
+    int localIndex = 0;
     PlayerDataList playerList = JsonUtility.FromJson<PlayerDataList>(data);
     List<PlayerData> list = playerList.data;
-    for (int q = 0; q < list.Count; q++)
+    for (int i = 0; i < list.Count; i++)
     {
-      if (list[q].photonId == PhotonNetwork.player.ID)
+      if (list[i].photonId == PhotonNetwork.player.ID)
       {
-        s = q;
+        localIndex = i;
       }
     }
 
     for (int i = 0; i < 4; i++)
     {
-      int k = s + i;
+      int k = localIndex + i;
       if (k >= 4)
       {
         k = k - 4;

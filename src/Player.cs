@@ -239,19 +239,19 @@ public class Player : MonoBehaviour
                     {
                         if (playerEffect == PlayerEffectType.Draw4 && DeckManager.instance.stackCount <= 1)
                         {
-                            // n runs from 0 to 99, and the AI challenges when n > chk. That is 49
-                            // percent at chk 50, or 19 percent at chk 80 when it could stack
-                            // instead.
-                            int n = Random.Range(0, 100);
-                            int chk = 50;
+                            // roll runs from 0 to 99, and the AI challenges when roll > threshold.
+                            // That is 49 percent at threshold 50, or 19 percent at threshold 80
+                            // when it could stack instead.
+                            int roll = Random.Range(0, 100);
+                            int threshold = 50;
                             if (DeckManager.instance.isStackRule)
                             {
                                 if (IsStack(playerEffect))
                                 {
-                                    chk = 80;
+                                    threshold = 80;
                                 }
                             }
-                            if (n > chk)
+                            if (roll > threshold)
                             {
                                 DeckManager.instance.PlayerChallenge(photonId);
                                 // Returns, so no penalty is cast from this turn state.
@@ -493,10 +493,10 @@ public class Player : MonoBehaviour
                     }
                     else
                     {
-                        // Same-color action cards are kept only when chk is 71 to 99, about 29
+                        // Same-color action cards are kept only when roll is 71 to 99, about 29
                         // percent of the time.
-                        int chk = Random.Range(0, 100);
-                        if (chk > 70)
+                        int roll = Random.Range(0, 100);
+                        if (roll > 70)
                         {
                             cs.Add(c);
                         }
@@ -939,7 +939,7 @@ public class Player : MonoBehaviour
         // formulas.
         int max = Mathf.Clamp(cards.Count - 1, 1, 1000);
         Vector3 pos = Vector3.zero;
-        Quaternion vec = Quaternion.identity;
+        Quaternion rot = Quaternion.identity;
 
         int suggestionNum = 0;
 
@@ -998,30 +998,30 @@ public class Player : MonoBehaviour
                 // Each later card sits 0.01 lower on z, so cards overlap in list order.
                 pos = transform.position + new Vector3(0, 0f, number * -0.01f) + offset;
 
-                vec = Quaternion.Euler(0, 0, theta);
+                rot = Quaternion.Euler(0, 0, theta);
             }
             else if (id == 1)
             {
                 pos = transform.position + new Vector3(0, 0f, number * -0.01f) + new Vector3((max / 2f - number) / max * (max / 2f - number) / max * -arc, -fan / 2 + number * fan / max, 0);
                 // Side seats lay their cards along y, turned by plus or minus 90 degrees. Every
                 // seat but 0 adds up to 2 degrees of random tilt on each arrange.
-                vec = Quaternion.Euler(0, 0, 90 + Random.Range(-2f, 2f) + theta);
+                rot = Quaternion.Euler(0, 0, 90 + Random.Range(-2f, 2f) + theta);
             }
             else if (id == 2)
             {
                 theta = -deg + number * deg * 2 / max;
                 pos = transform.position + new Vector3(0, 0f, number * -0.01f) + new Vector3(fan / 2f - number * fan / max, (max / 2f - number) / max * (max / 2f - number) / max * -arc, 0);
-                vec = Quaternion.Euler(0, 0, Random.Range(-2f, 2f) + theta);
+                rot = Quaternion.Euler(0, 0, Random.Range(-2f, 2f) + theta);
             }
             else if (id == 3)
             {
                 pos = transform.position + new Vector3(0, 0f, number * -0.01f) + new Vector3((max / 2f - number) / max * (max / 2f - number) / max * arc, fan / 2f - number * fan / max, 0);
-                vec = Quaternion.Euler(0, 0, -90 + Random.Range(-2f, 2f) + theta);
+                rot = Quaternion.Euler(0, 0, -90 + Random.Range(-2f, 2f) + theta);
             }
 
-            c.LockPosition(pos, vec);
+            c.LockPosition(pos, rot);
             c.cardObject.isSellected = false;
-            c.cardObject.SetTarget(pos, vec, 10f);
+            c.cardObject.SetTarget(pos, rot, 10f);
             c.cardObject.transform.localScale = Vector3.one;
             number++;
         }
