@@ -211,8 +211,6 @@ public class DeckManager : MonoBehaviour
 
   public void SetupPlayerBeMaster()
   {
-    bool isLocalPlayer = false;
-
     if (PhotonNetwork.isMasterClient)
     {
       foreach (Player p in players)
@@ -328,7 +326,6 @@ public class DeckManager : MonoBehaviour
   void LoadPosition()
   {
     float width = Camera.main.orthographicSize * Screen.width / Screen.height;
-    float height = Camera.main.orthographicSize;
     players[1].transform.position = new Vector3(-width + 2.5f, 0.5f, 0);
     players[3].transform.position = new Vector3(+width - 1.5f, -1f, 0);
   }
@@ -698,12 +695,10 @@ public class DeckManager : MonoBehaviour
 
     Debug.Log("DealCard3");
 
-    int cardCount = 0;
     foreach (Card card in players[0].cards)
     {
       card.SpawnCard();
       card.cardObject.transform.parent = players[0].transform;
-      cardCount++;
       yield return new WaitForEndOfFrame();
     }
 
